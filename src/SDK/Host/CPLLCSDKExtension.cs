@@ -90,7 +90,7 @@ namespace SOLNOTEC.SDK.Host
 
         public void onException(string text, Exception ex)
         {
-            onConsole?.Invoke(string.Format("{0} - exception: {1}", text, ex));
+            onConsole?.Invoke(string.Format("{0} - exception: {1}", text, ex.Message));
         }
 
         public void registerEntity(DriverEntity entity)
