@@ -30,6 +30,21 @@ public class AnalogTests
     }
 
     [Fact]
+    public void HeldRaiseLosesNoConcurrentUpdate()
+    {
+        using var analog = new SOLNOTECAnalog() { Max = ushort.MaxValue, startTimer = 1, incrementTimer = 1 };
+        analog.Raise(true);
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (watch.ElapsedMilliseconds < 2000)
+        {
+            analog.updateAnalog(1000);
+            analog.updateAnalog(0);
+            Assert.True(analog.uShortValue < 1000);
+        }
+        analog.Raise(false);
+    }
+
+    [Fact]
     public void UpdateAnalogRaisesOnceAndRampReachesTarget()
     {
         var values = new ConcurrentQueue<ushort>();

@@ -380,16 +380,18 @@ namespace SOLNOTEC.Support
                             _Timer = new System.Timers.Timer(Math.Max((int)incrementTimer, 1)) { AutoReset = true };
                             _Timer.Elapsed += (object source2, ElapsedEventArgs e2) =>
                             {
-                                if (wID == _Action)
+                                lock (dataLocker)
                                 {
+                                    if (wID != _Action)
+                                        return;
                                     // Reaching Min or Max stops the repeat; the final value is
                                     // still published.
                                     if (!calculateAnalog(up))
                                     {
-                                        Stop();
+                                        stopDriver();
                                     }
-                                    invokeOnAnalog();
                                 }
+                                invokeOnAnalog();
                             };
                             _Timer.Start();
                         }
