@@ -11,7 +11,7 @@ namespace SOLNOTEC.SDK.Device {
         /// button is active at a time.
         /// </summary>
         protected override CPLLCSDKExtensionUIButtonList newList(string item, int number) {
-            this.onConsole?.Invoke(string.Format(aa.ic(-2116759403), (object)this.reg().Name, (object)item, (object)number));
+            this.onConsole?.Invoke(string.Format(aa.ic(-2116759403), this.reg().Name, item, number));
             return new CPLLCSDKExtensionUIListInterlock(this.open(), this.config().coverType, 100, item, number);
         }
 
