@@ -472,7 +472,7 @@ namespace SOLNOTEC.Support
                     while (true)
                     {
                         // do we have one to post
-                        ushort wDigital;
+                        ushort wAnalog;
                         lock (dataLocker)
                         {
                             // Intermediate values can be skipped; only the latest value is sent
@@ -480,13 +480,13 @@ namespace SOLNOTEC.Support
                             if (_Counter == _Previous)
                                 break;
                             _Previous = _Counter;
-                            wDigital = _ushortValue;
+                            wAnalog = _ushortValue;
                         }
 
                         // iterate and post - do not lock
                         try
                         {
-                            onAnalog?.Invoke(wDigital);
+                            onAnalog?.Invoke(wAnalog);
                         }
                         catch (Exception ex)
                         {
