@@ -531,7 +531,7 @@ namespace SOLNOTEC.SDK.SerialStrings.Display
             modelLevel.isMuted = !modelLevel.isMuted;
             shell.Update();
         }
-        #endregion routing, power on/off
+        #endregion routing, power on/off, volume control
 
         #region Provider ApplyConfigurationItems
         protected override ConfigurationItemErrors ApplyConfigurationItems(DataDrivenConfigurationController.ApplyConfigurationAction action, string stepId, IDictionary<string, DriverEntityValue?> values)
@@ -548,7 +548,7 @@ namespace SOLNOTEC.SDK.SerialStrings.Display
                 base.ApplyConfigurationItems(action, stepId, values);
                 // should we process?
                 bool wProc = (action == DataDrivenConfigurationController.ApplyConfigurationAction.Commission || action == DataDrivenConfigurationController.ApplyConfigurationAction.Change && stepId == "stepConfigurationGroup");
-                // should we temp?
+                // should we set the transport channel?
                 if (eDict.Count == 0 && wProc)
                 {
                     setTransportID();
@@ -573,7 +573,7 @@ namespace SOLNOTEC.SDK.SerialStrings.Display
         #region Extension Poll Method
         public override void onUpdate()
         {
-            onConsole?.Invoke(string.Format("onUpdate() Called"));
+            onConsole?.Invoke("onUpdate() Called");
             // update database with the latest state of the link
             shell.Update();
         }
@@ -599,13 +599,12 @@ namespace SOLNOTEC.SDK.SerialStrings.Display
         #region AudioLevelContract.Provider
         private void onModelRaise(SOLNOTECCommandFunction type)
         {
-            // The 0.02 step matches relativeRange.step in createModel.
-            onModelLevel(0.02, type);
+            onModelLevel(modelLevel.relativeRange.step, type);
         }
 
         private void onModelLower(SOLNOTECCommandFunction type)
         {
-            onModelLevel(0 - 0.02, type);
+            onModelLevel(-modelLevel.relativeRange.step, type);
         }
 
         private void onModelMute()
